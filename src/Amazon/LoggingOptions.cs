@@ -1,0 +1,28 @@
+using System;
+
+namespace Amazon
+{
+    /// <summary>
+    /// This enumeration is used to control logging behavior. 
+    /// </summary>
+    [Flags]
+    public enum LoggingOptions
+    {
+        /// <summary>
+        /// No logging.
+        /// </summary>
+        None,
+        /// <summary>
+        /// Use the log4net logging framework (http://logging.apache.org).
+        /// </summary>
+        Log4Net,
+        /// <summary>
+        /// Use the logger built in to the System.Diagnostics namespace.
+        /// </summary>
+        SystemDiagnostics,
+        /// <summary>
+        /// Use the logger built in to Unity.
+        /// </summary>
+        UnityLogger,
+    }
+}
