@@ -154,7 +154,7 @@ void Update() {
     }
     
     // NEW - When the user has seen FTE, show them consistently to see their stats
-    if (TutorialManager.Instance.HasTutorialSeen(ClickerConstants.TutorialType.Fte))
+    if (TutorialManager.Instance.HasTutorialSeen(ClickerConstants.TutorialType.FTE))
     {
         if (TutorialManager.Instance.CurrentTutorial == null)
         {

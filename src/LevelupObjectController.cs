@@ -534,7 +534,7 @@ public class LevelupObjectController : MonoBehaviour, IListItem
 		//Find first machine animation
 		if (unpurchasedScaler == null && ItemTopic == ClickerConstants.TopicType.Machine && !IsPurchased && 
 			TutorialManager.Instance.CurrentTutorial != null && 
-			TutorialManager.Instance.CurrentTutorial.TutType == ClickerConstants.TutorialType.Levelup && 
+			TutorialManager.Instance.CurrentTutorial.TutType == ClickerConstants.TutorialType.FTE && 
 			unpurchasedView != null)
 		{
 			unpurchasedScaler = TweenScale.Begin(unpurchasedView, 0.5f, new Vector3(0.95f, 0.95f, 0.95f));
@@ -545,7 +545,7 @@ public class LevelupObjectController : MonoBehaviour, IListItem
 		// The Games tutorial is shown once any machine reaches 25 units, counting bonus units.
 		if (CurrentCount >= 25 && !TutorialManager.Instance.HasTutorialSeen(ClickerConstants.TutorialType.Games))
 		{
-			TutorialManager.Instance.ShowTutorial(ClickerConstants.TutorialType.Games);
+			TutorialManager.Instance.ShowTutorial(ClickerConstants.TutorialType.Games, true);
 		}
 		
 		if (finalParticle != null)
@@ -1294,9 +1294,9 @@ public class LevelupObjectController : MonoBehaviour, IListItem
 			int level = _currentGameLevel.level;
 			if (level > 0)
 			{
-				// The label shows twice the level, while the actual speed is 2^level. At level 3
-				// the popup reads 6x and the machine runs 8 times faster.
-				int num = 2 * level;
+				// Each level doubles the speed, so the label shows 2^level. At level 3 the popup
+				// reads 8x and the machine runs 8 times faster.
+				int num = 1 << level;
 				string prefix = num + "x ";
 				forcePopupData.text = prefix + LocalizationManager.Instance.GetLocalizedText("Force_Popup_Data", "Profit Speed");
 			}

@@ -9,7 +9,7 @@ public class TIRForcedUpgradeHandler : ForceUpgradeHandler
 {
 	public const string ForceUpgradeLink = "http://l.upgrade-link.example/play/TIR";
 
-	public virtual string Title
+	public override string Title
 	{
 		get
 		{
@@ -18,7 +18,7 @@ public class TIRForcedUpgradeHandler : ForceUpgradeHandler
 		}
 	}
 	
-	public virtual string Body
+	public override string Body
 	{
 		get
 		{
@@ -27,7 +27,7 @@ public class TIRForcedUpgradeHandler : ForceUpgradeHandler
 		}
 	}
 	
-	public virtual string Button
+	public override string Button
 	{
 		get
 		{

@@ -27,6 +27,7 @@ public class TIRPCubedManager : Singleton<TIRPCubedManager>
 
 	public void Start( )
 	{
+		CoreObjectManager.ForceUpgradeHandler = new TIRForcedUpgradeHandler( );
 		bool bool_deviceRegisteredForPushNotifications;
 		// Android registers for push on every start; other platforms register only when the stored
 		// flag is true.

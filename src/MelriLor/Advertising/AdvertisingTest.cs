@@ -57,8 +57,8 @@ namespace MelriLor.Advertising
 			}
 			buttonNumber++;
 
-			// Destroy is offered once the banner has left None and Loading.
-			GUI.enabled = bannerAd != null && ( bannerAd.State != Banner.AdState.None && bannerAd.State != Banner.AdState.Loading ) ? true : false;
+			// Destroy is offered once the banner has left Invalid and Loading.
+			GUI.enabled = bannerAd != null && ( bannerAd.State != Banner.AdState.Invalid && bannerAd.State != Banner.AdState.Loading ) ? true : false;
 			// Button to destroy the banner ad. Necessary before we can get another.
 			if ( GUI.Button( new Rect( 10, ( buttonHeight * buttonNumber ) + ( buttonSpacing * buttonNumber ), buttonWidth, buttonHeight ), "Destroy Banner" ) )
 			{

@@ -1,0 +1,10 @@
+namespace MelriLor.Core
+{
+	public static class Log
+	{
+		public static void Debug(string message)
+		{
+			UnityEngine.Debug.Log(message);
+		}
+	}
+}
