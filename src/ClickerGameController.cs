@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Collections;
 using System.Collections.Generic;
 
 /// <summary>
@@ -152,6 +153,12 @@ public class ClickerGameController : MonoBehaviour
 		{
 			FairieManager.Instance.GamesActive = LevelUpObjectManager.Instance.GamesUnlocked;
 		}
+
+		// Once the FTE is done, the notifications hint shows when nothing else is up; closing it registers for push.
+		if (TutorialManager.Instance.CurrentTutorial == null && TutorialManager.Instance.HasTutorialSeen(ClickerConstants.TutorialType.FTE))
+		{
+			TutorialManager.Instance.ShowTutorial(ClickerConstants.TutorialType.Notifications, true);
+		}
 	}
 
 	void OnApplicationPause(bool paused)
@@ -270,8 +277,15 @@ public class ClickerGameController : MonoBehaviour
 		InvestorManager.Instance.SetCellsToShow();
 
 		FairieManager.Instance.StartFairieMode();
-		RateGamePopup.Instance.ShowRateGame();
+		StartCoroutine(AskForRating());
 		SaveData();
+	}
+
+	// The sell dialog hides itself right after this callback, so the rating dialog waits a frame.
+	private IEnumerator AskForRating()
+	{
+		yield return null;
+		RateGamePopup.Instance.ShowRateGame();
 	}
 
 	/// <summary>

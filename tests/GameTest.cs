@@ -1,0 +1,25 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+// The engine stand-in is one static world, so tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Gives each test its own empty data folder (saves, PlayerPrefs, stand-in servers) and a clean engine.</summary>
+public abstract class GameTest : IDisposable
+{
+	protected readonly string DataDir = Path.Combine(Path.GetTempPath(), "gametest-" + Guid.NewGuid().ToString("N"));
+
+	protected GameTest()
+	{
+		Directory.CreateDirectory(DataDir);
+		Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataDir);
+	}
+
+	public void Dispose()
+	{
+		Engine.Reset();
+		Directory.Delete(DataDir, true);
+	}
+}
