@@ -183,7 +183,9 @@ public partial class GameHost
 		foreach (MonoBehaviour cell in Cells())
 		{
 			MethodInfo handler = cell.GetType().GetMethod("OnPurchaseCell") ?? cell.GetType().GetMethod("OnPurchase");
-			if (handler != null) add(CellId(cell), cell.gameObject, () => handler.Invoke(cell, null));
+			// The cell's script turns its buy button's collider off while the button may not be tapped.
+			Collider buy = ((UISprite)cell.GetType().GetField("buyButton").GetValue(cell)).GetComponent<Collider>();
+			if (handler != null && buy.enabled) add(CellId(cell), cell.gameObject, () => handler.Invoke(cell, null));
 		}
 
 		add("watch", _adBoost.gameObject, _adBoost.OnWatchAd);

@@ -9,8 +9,6 @@ public class SharesAndShopTests : GameTest
 
 	static InvestorManager Shares => InvestorManager.Instance;
 
-	static LevelupObjectController Machine(int number) => LevelUpObjectManager.Instance.Machines[number - 1];
-
 	static string Line(string screen, string start) => screen.Split('\n').FirstOrDefault(line => line.TrimStart().StartsWith(start)) ?? "";
 
 	/// <summary>
@@ -39,6 +37,17 @@ public class SharesAndShopTests : GameTest
 		host.Run("tap yes");
 		host.Run("tap no");
 		return dialog;
+	}
+
+	/// <summary>Buys a gold pack in the store that the shop opens, paid for by the billing stand-in's test hook.</summary>
+	static void BuyGold(GameHost host, string pack)
+	{
+		if (!ShopManager.Instance.listController.gameObject.activeInHierarchy) host.Run("tap shop");
+		host.Run("tap gold");
+		Unibiller.SucceedNextPurchaseForTest();
+		host.Run("tap " + pack);
+		host.Run("tap close");
+		host.Run("tap shop");
 	}
 
 	static int PresentOn() => LevelUpObjectManager.Instance.Machines.FindIndex(m => m.presentObject.activeSelf) + 1;
@@ -120,12 +129,7 @@ public class SharesAndShopTests : GameTest
 	public void GoldFromAPaidPackBuysEachOfTheFourShopItems()
 	{
 		GameHost host = StartRich();
-		host.Run("tap shop");
-		host.Run("tap gold");
-		Unibiller.SucceedNextPurchaseForTest();
-		host.Run("tap tapit.medium.base.first");
-		host.Run("tap close");
-		host.Run("tap shop");
+		BuyGold(host, "tapit.medium.base.first");
 		Assert.Equal(300, Game.CurrentGoldTotal);
 
 		host.Run("tap TimeWarp7");
@@ -171,6 +175,19 @@ public class SharesAndShopTests : GameTest
 		Assert.Contains(dialog, SellShares(host));
 		Assert.Equal(2, Game.LifeTimeResets);
 		Assert.Equal(305 + pending, Shares.CurrentInvestorTotal, 2);
+	}
+
+	[Fact]
+	public void APerkUnlocksAtFourTimesItsPriceInShares()
+	{
+		GameHost host = StartRich();
+		SellShares(host);
+
+		string screen = host.Run("show");
+		Assert.Contains("Perk_All_Profit: VIP Lounge | All profits +200% | 50 Shares [can buy]", screen);
+		Assert.Contains("Perk_All_Speed: Night Shift | All games speed x2 | Unlocks at 800 [can't buy]", screen);
+		Assert.StartsWith("can't tap", host.Run("tap Perk_All_Speed"));
+		Assert.Equal(305, Shares.CurrentInvestorTotal, 2);
 	}
 
 	[Fact]
@@ -264,13 +281,13 @@ public class SharesAndShopTests : GameTest
 			new Dictionary<string, object> { { "Fairie", "MaxPrizeTime" }, { "Value", 1 } },
 		});
 		Game.AddCash(1e6, false);
+		host.Run("wait 0.1");
 		host.Run("tap buy 2");
 		host.Run("tap buy 3");
 		host.Run("tap buy 4");
 		Assert.Equal(0, PresentOn());
 		host.Run("tap buy 5");
 		host.Run("wait 3");
-		System.IO.File.WriteAllText("/tmp/t3b-probe.txt", FairieManager.Instance.GamesActive + " " + FairieManager.Instance.FairieModeActive + host.Run("show"));
 		Assert.NotEqual(0, PresentOn());
 	}
 
@@ -284,11 +301,12 @@ public class SharesAndShopTests : GameTest
 		Assert.Contains("helpLabel: You need 20 more gold bars to purchase this", screen);
 		Assert.DoesNotContain("[dialogScreen]", screen);
 
-		Game.AddGold(20);
+		host.Run("tap tutorial");
+		BuyGold(host, "tapit.xsmall.base.first");
 		double cash = Game.LifeTimeEarnings;
 		host.Run("tap TimeWarp7");
 		host.Run("tap no");
-		Assert.Equal(20, Game.CurrentGoldTotal);
+		Assert.Equal(40, Game.CurrentGoldTotal);
 		Assert.True(Game.LifeTimeEarnings - cash < 1e6);
 	}
 
@@ -296,8 +314,7 @@ public class SharesAndShopTests : GameTest
 	public void EachMultiplierAddsThreeTimesAndTheMultipliersAndTheWheelLastAcrossARestart()
 	{
 		GameHost host = StartRich();
-		Game.AddGold(130);
-		host.Run("tap shop");
+		BuyGold(host, "tapit.medium.base.first");
 		foreach (string item in new[] { "Multiplier3x", "Multiplier3x", "Wheel4x" })
 		{
 			host.Run("tap " + item);
@@ -311,7 +328,7 @@ public class SharesAndShopTests : GameTest
 		Assert.Contains("mulitplierLabel: 6x", screen);
 		Assert.Contains("#1 Machine: Slot Machine x2, pays $12.00", screen);
 		Assert.DoesNotContain("Wheel4x", screen);
-		Assert.Equal(0, Game.CurrentGoldTotal);
+		Assert.Equal(170, Game.CurrentGoldTotal);
 		Assert.Equal(5, new SpinWheelData { value = 4 }.GetRealValue());
 	}
 	#endregion
