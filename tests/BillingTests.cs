@@ -7,10 +7,7 @@ public class BillingTests : GameTest
 	/// <summary>Plays the first-time tutorial, earns enough for the shop button and dismisses the hints up to it.</summary>
 	static GameHost StartWithShopUnlocked()
 	{
-		GameHost host = GameHost.Start();
-		host.Run("tap buy 1");
-		ClickerGameController.Instance.AddCash(1e9, false);
-		host.Run("tap more 1");
+		GameHost host = StartPastTheFte(1e9);
 		for (int i = 0; i < 20 && (TutorialManager.Instance.CurrentTutorial != null || !TutorialManager.Instance.HasTutorialSeen(ClickerConstants.TutorialType.PreShop)); i++)
 		{
 			host.Run("wait 2");

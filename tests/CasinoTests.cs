@@ -6,10 +6,7 @@ public class CasinoTests : GameTest
 	/// <summary>Plays the first-time tutorial (buy the machine, then one more; it closes itself) and taps away the hint after it.</summary>
 	static GameHost StartPastFirstTutorial()
 	{
-		GameHost host = GameHost.Start();
-		host.Run("tap buy 1");
-		ClickerGameController.Instance.AddCash(4, false);
-		host.Run("tap more 1");
+		GameHost host = StartPastTheFte(4);
 		host.Run("wait 8");
 		TapHint(host);
 		return host;

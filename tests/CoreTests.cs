@@ -11,16 +11,6 @@ public class CoreTests : GameTest
 
 	static LevelupObjectController Machine(int number) => LevelUpObjectManager.Instance.Machines[number - 1];
 
-	/// <summary>Starts a new game, gives it cash and plays the FTE: buy the slot machine, then one more.</summary>
-	static GameHost StartPastTheFte(double cash)
-	{
-		GameHost host = GameHost.Start();
-		host.Run("tap buy 1");
-		Game.AddCash(cash, false);
-		host.Run("tap more 1");
-		return host;
-	}
-
 	static string MachineLines(string screen)
 	{
 		return string.Join("\n", screen.Split('\n').Where(line => line.StartsWith("  #")).Select(line => Regex.Replace(line, @" in \d\d:\d\d:\d\d", "")));

@@ -17,6 +17,16 @@ public abstract class GameTest : IDisposable
 		Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataDir);
 	}
 
+	/// <summary>Starts a new game, gives it cash and plays the FTE: buy the slot machine, then one more.</summary>
+	protected static GameHost StartPastTheFte(double cash)
+	{
+		GameHost host = GameHost.Start();
+		host.Run("tap buy 1");
+		ClickerGameController.Instance.AddCash(cash, false);
+		host.Run("tap more 1");
+		return host;
+	}
+
 	public void Dispose()
 	{
 		Engine.Reset();

@@ -17,10 +17,7 @@ public class SharesAndShopTests : GameTest
 	/// </summary>
 	static GameHost StartRich(double earnings = 4e13)
 	{
-		GameHost host = GameHost.Start();
-		host.Run("tap buy 1");
-		Game.AddCash(earnings, false);
-		host.Run("tap more 1");
+		GameHost host = StartPastTheFte(earnings);
 		host.Run("tap buy 2");
 		host.Run("tap buy 3");
 		Engine.Step = 0.5f;
