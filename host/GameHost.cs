@@ -8,7 +8,7 @@ using UnityEngine;
 
 /// <summary>
 /// Does the engine's part: builds a scene (game, adtest or pcubed), runs its frames and turns typed commands into
-/// what a player does: tap (the handler the tapped button sends), wait, show, back, swipe, quit.
+/// what a player does: tap (the handler the tapped button sends), wait, show, back, swipe, pause, resume, quit.
 /// </summary>
 public partial class GameHost
 {
@@ -59,12 +59,16 @@ public partial class GameHost
 					Engine.Frame();
 					return Quitted();
 				case "swipe": return Swipe(arg);
+				case "pause":
+				case "resume":
+					Engine.Pause(command == "pause");
+					return "";
 				case "quit":
 					Engine.Pause(true);
 					Engine.Quit();
 					HasQuit = true;
-					return "saved and quit\n";
-				default: return "commands: tap TARGET, wait SECONDS, show, back, swipe left|right, quit\n";
+					return "saved and quit\n" + TakeLog();
+				default: return "commands: tap TARGET, wait SECONDS, show, back, swipe left|right, pause, resume, quit\n";
 			}
 		}
 		catch (Exception e)
@@ -234,8 +238,12 @@ public partial class GameHost
 			sb.AppendLine("sound: " + (SoundManager.Instance.IsSoundEnabled() ? "on" : "off"));
 		}
 		foreach (GameObject root in _roots) Walk(root, sb);
-		foreach (string line in Engine.TakeLog()) sb.AppendLine("log: " + line);
-		return sb.ToString();
+		return sb.ToString() + TakeLog();
+	}
+
+	static string TakeLog()
+	{
+		return string.Concat(Engine.TakeLog().Select(line => "log: " + line + "\n"));
 	}
 
 	void Walk(GameObject go, StringBuilder sb)

@@ -13,6 +13,7 @@ public class ClickerGameController : MonoBehaviour
 	#region FIELDS
 	private const string SaveKey = "GameSave";
 	private const string GoldCurrency = "Gold";
+	private const int ComeBackNotificationRequestCode = 1;
 
 	private static ClickerGameController _instance;
 	private ClickerUIController _uiController;
@@ -143,6 +144,7 @@ public class ClickerGameController : MonoBehaviour
 			TutorialManager.Instance.ShowTutorial(ClickerConstants.TutorialType.FTE, true);
 		}
 		ClickerAnalytics.Instance.ReportSessionStart();
+		ClickerNotifications.CancelAllNotifications();
 		SaveData();
 	}
 
@@ -172,18 +174,31 @@ public class ClickerGameController : MonoBehaviour
 		{
 			SaveData();
 			ClickerAnalytics.Instance.ReportSessionStop();
+			ScheduleComeBackNotification();
 		}
 		else
 		{
 			// The welcome back pays what the machines earned since the pause's save.
 			UIController.showWelcomeBack();
 			ClickerAnalytics.Instance.ReportSessionStart();
+			ClickerNotifications.CancelAllNotifications();
 		}
 	}
 
 	void OnApplicationQuit()
 	{
 		SaveData();
+		ScheduleComeBackNotification();
+	}
+
+	/// <summary>
+	/// Reminds the player a day after leaving; the next start or resume cancels it.
+	/// </summary>
+	private void ScheduleComeBackNotification()
+	{
+		ClickerNotifications.ScheduleNotification(LocalizationManager.Instance.GetLocalizedText("Notification_ComeBack_Title", "Your casino misses you!"),
+			LocalizationManager.Instance.GetLocalizedText("Notification_ComeBack_Message", "Your games have been earning. Come back and collect!"),
+			new Dictionary<string, string>(), DateTime.Now.AddDays(1), ComeBackNotificationRequestCode);
 	}
 	#endregion
 

@@ -199,9 +199,8 @@ public static class ClickerHelpers
     {
         string[] counterStringComponents = ClickerDoubleFormattedComponents(a, precision);
         if (amountLabel != null) {
-            // This only removes a literal ".00". With a culture that uses a comma decimal
-            // separator, ",00" stays.
-            amountLabel.text = (counterStringComponents[0].Replace(".00", string.Empty) + " " + counterStringComponents[1]).Trim();
+            // Removes the culture's decimal separator followed by "00", e.g. ",00" under German.
+            amountLabel.text = (counterStringComponents[0].Replace(LocalizationManager.Instance.CurrentCulture.NumberFormat.NumberDecimalSeparator + "00", string.Empty) + " " + counterStringComponents[1]).Trim();
         }
     }
 

@@ -192,6 +192,27 @@ public class CoreTests : GameTest
 	}
 
 	[Theory]
+	[InlineData("en-US", "$5,000")]
+	[InlineData("de-DE", "$5.000")]
+	public void UpgradePricesDropOnlyTheCulturesZeroDecimals(string locale, string shown)
+	{
+		string before = LocalizationManager.Instance.DefaultLocalization;
+		LocalizationManager.Instance.DefaultLocalization = locale;
+		try
+		{
+			GameHost host = StartPastTheFte(300000);
+			host.Run("tap buy 2");
+			host.Run("tap upgrades");
+
+			Assert.Contains("Upg_Blackjack_Profit: Shoe Shuffler | Blackjack profit +100% | " + shown + " [can buy]", host.Run("show"));
+		}
+		finally
+		{
+			LocalizationManager.Instance.DefaultLocalization = before;
+		}
+	}
+
+	[Theory]
 	[InlineData(ClickerConstants.UpgradeType.Speed, 1, 2, 3, 5, 30, 5)]
 	[InlineData(ClickerConstants.UpgradeType.Profit, 0, 100, 50, 25, 175, 25)]
 	[InlineData(ClickerConstants.UpgradeType.Game, 0, 10, 5, 1, 16, 1)]

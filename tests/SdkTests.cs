@@ -104,6 +104,20 @@ public class SdkTests : GameTest
 	}
 
 	[Fact]
+	public void PausingSchedulesTheComeBackNotificationForADayLaterAndResumingCancelsIt()
+	{
+		GameHost host = GameHost.Start();
+		host.Run("pause");
+
+		AndroidNotificationConfiguration scheduled = Assert.Single(EtceteraAndroid.Scheduled);
+		Assert.Equal("Your casino misses you!", scheduled.title);
+		Assert.InRange(scheduled.secondsFromNow, 86390, 86400);
+
+		host.Run("resume");
+		Assert.Empty(EtceteraAndroid.Scheduled);
+	}
+
+	[Fact]
 	public void ClosingTheNotificationsHintRegistersForPush()
 	{
 		GameHost host = GameHost.Start();
