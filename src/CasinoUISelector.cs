@@ -226,6 +226,13 @@ public class CasinoUISelector : MonoBehaviour
 			nameObjects.localPosition = mainGrid.transform.localPosition;
 		currentPage = 1;
 		
+		SetStartingAlpha();
+		if(backgrounds != null && backgrounds[0] != null)
+		{
+			currentBackground = backgrounds[0];
+			currentBackground.alpha = 1;
+		}
+		
 		if(arrowScaleLeft != null)
 			arrowScaleLeft.enabled = false;
 		if(arrowScaleRight != null)

@@ -32,12 +32,13 @@ public class ClickerAds
         Video video = Advertising.GetVideo();
         if ( video != null && ( video.State == Video.AdState.Ready ) )
         {
-            // The handler is removed in OnVideoFinished, so each shown video fires it only once.
+            // The handler is removed in OnVideoFinished, or at once when Show fails, so each shown
+            // video fires it only once.
             video.Finished += OnVideoFinished;
 
             if ( !video.Show() )
             {
-                // When Show fails, the Finished handler stays attached to the video.
+                video.Finished -= OnVideoFinished;
                 callback( false );
             }
         }

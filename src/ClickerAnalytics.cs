@@ -77,14 +77,14 @@ public class ClickerAnalytics : MonoBehaviour
             }
             else
             {
-                // The stored text uses the device's current culture format and is parsed back with
-                // it, so a culture change can make parsing fail.
-                return Convert.ToDateTime(stringValue);
+                // Stored and parsed in the invariant culture, so a change of device language or
+                // region still reads it.
+                return Convert.ToDateTime(stringValue, System.Globalization.CultureInfo.InvariantCulture);
             }
         }
         set
         {
-            PlayerPrefs.SetString("InitialTimeStamp", value.ToString());
+            PlayerPrefs.SetString("InitialTimeStamp", value.ToString(System.Globalization.CultureInfo.InvariantCulture));
         }
     }
 
@@ -195,12 +195,12 @@ public class ClickerAnalytics : MonoBehaviour
             }
             else
             {
-                return Convert.ToDateTime(stringValue);
+                return Convert.ToDateTime(stringValue, System.Globalization.CultureInfo.InvariantCulture);
             }
         }
         set
         {
-            PlayerPrefs.SetString("ShareClaimTimeStamp", value.ToString());
+            PlayerPrefs.SetString("ShareClaimTimeStamp", value.ToString(System.Globalization.CultureInfo.InvariantCulture));
         }
     }
 

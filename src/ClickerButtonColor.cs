@@ -3,7 +3,7 @@ using MelriLor.Analytics;
 
 /// <summary>
 /// Toggles a sprite between the on and off names. The first call, made from Start, moves the button
-/// from its default Off state to On.
+/// from its default On state to Off, as no screen is open at start.
 /// </summary>
 public class ClickerButtonColor : MonoBehaviour
 {

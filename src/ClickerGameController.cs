@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using System.Collections;
 using System.Collections.Generic;
 
 /// <summary>
@@ -292,15 +291,8 @@ public class ClickerGameController : MonoBehaviour
 		InvestorManager.Instance.SetCellsToShow();
 
 		FairieManager.Instance.StartFairieMode();
-		StartCoroutine(AskForRating());
-		SaveData();
-	}
-
-	// The sell dialog hides itself right after this callback, so the rating dialog waits a frame.
-	private IEnumerator AskForRating()
-	{
-		yield return null;
 		RateGamePopup.Instance.ShowRateGame();
+		SaveData();
 	}
 
 	/// <summary>

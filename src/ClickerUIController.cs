@@ -222,6 +222,8 @@ public void OnClickOpenUI(GameObject sender, ClickerButtonColor buttonColor) {
     if (sender == statsPage && !HasSeenStats)
     {
         HasSeenStats = true;
+        if (avatarScaler != null)
+            avatarScaler.enabled = false;
         ClickerGameController.Instance.SaveData();
     }
 

@@ -77,8 +77,8 @@ public class FairieManager : MonoBehaviour
 		// slots are filled.
 		Setup();
 
-		//Lets cycle through the presents enabling them
-		for (int i = 0; i < _fairiePresents.Count; i++)
+		//Lets cycle through the presents enabling them; backwards, as an expiring present removes itself
+		for (int i = _fairiePresents.Count - 1; i >= 0; i--)
 		{
 			_fairiePresents[i].Update();
 		}

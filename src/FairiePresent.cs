@@ -37,9 +37,8 @@ public class FairiePresent
 
         if (!_prizeEnabled && !_prizeReceived)
         {
-            // Advances by the fixed step each call, not by frame time, so timing assumes one call
-            // per fixed-length step.
-            _currentTimer += Time.fixedDeltaTime;
+            // Advances by the frame time, as the manager calls this once per frame.
+            _currentTimer += Time.deltaTime;
             // A first present skips the delay and, by the check below, never times out.
             if (_currentTimer >= _prizeTimer || _firstPresent)
             {
@@ -50,7 +49,7 @@ public class FairiePresent
 		// One shared timer serves all phases; EnablePrizeVisual and a tap both reset it to zero.
 		if (_prizeEnabled && !_firstPresent)
 		{
-			_currentTimer += Time.fixedDeltaTime;
+			_currentTimer += Time.deltaTime;
 			if (_currentTimer >= _waitTime)
 			{
 				Destroy();
@@ -59,7 +58,7 @@ public class FairiePresent
 
 		if (_prizeReceived)
 		{
-			_currentTimer += Time.fixedDeltaTime;
+			_currentTimer += Time.deltaTime;
 			if (_currentTimer >= _resetTime)
 			{
 				Destroy();
@@ -117,8 +116,7 @@ public class FairiePresent
 				{
 					ClickerGameController.Instance.AddGold(_prizeReward);
 
-					// Label shows a fixed 1 regardless of _prizeReward.
-					ObjectForPrize.presentLabel.text = "+ 1 " + LocalizationManager.Instance.GetLocalizedText("Fairie_GoldBonus", "Gold");
+					ObjectForPrize.presentLabel.text = "+ " + _prizeReward + " " + LocalizationManager.Instance.GetLocalizedText("Fairie_GoldBonus", "Gold");
 					particle.PlayGoldParticle();
 				}
 			}

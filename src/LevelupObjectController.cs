@@ -218,8 +218,8 @@ public class LevelupObjectController : MonoBehaviour, IListItem
 		get 
 		{
 			// _modifiedTime counts speed doublings, so each increment halves CurrentTimer.
-			// UpgradeTopic ignores the value it is passed for Speed and always adds exactly one
-			// doubling.
+			// UpgradeTopic adds log2 of the value it is passed for Speed: 2 adds one doubling,
+			// 1/2 takes one away.
 			return Mathf.Pow(2, (float)this._modifiedTime);
 		}
 		set
@@ -615,10 +615,11 @@ public class LevelupObjectController : MonoBehaviour, IListItem
 			this._waitTimer = JSONTools.ReadDouble(value);
 		}
 		
-		// Base time and doublings are reset before LoadGameLevels, so only level-derived doublings
-		// remain after a load.
+		// Base time, doublings and the value modifier are reset before LoadGameLevels, so only
+		// level-derived doublings and bonuses remain after a load.
 		this.CurrentTimer = _startingTimer;
 		this.ModifiedTime = 0;
+		this.ValueModifier = 1;
 		LoadGameLevels();
 		UpdateXPBar();
 		
@@ -1013,7 +1014,7 @@ public class LevelupObjectController : MonoBehaviour, IListItem
 			}
 			case ClickerConstants.UpgradeType.Speed:
 			{
-				_modifiedTime++;
+				_modifiedTime += Math.Log(value, 2);
 				
 				CheckUVAnimator();
 				if(IsPurchased)
@@ -1047,15 +1048,15 @@ public class LevelupObjectController : MonoBehaviour, IListItem
     {
 		if (type == ClickerConstants.UpgradeType.Speed)
 		{
-			// Speed downgrades pass a reciprocal, but the Speed branch of UpgradeTopic does not
-			// read the value.
+			// Speed downgrades pass a reciprocal, which the Speed branch of UpgradeTopic turns
+			// into doublings taken away.
 			UpgradeTopic(type, 1 / value);
 		}
 		else
 		{
-			// For other types the negated value reaches the Profit branch, which multiplies
-			// _valueModifier by it.
-			UpgradeTopic(type, -1 * value);
+			// For other types the reciprocal reaches the Profit branch, which divides
+			// _valueModifier by the value.
+			UpgradeTopic(type, 1 / value);
 		}
     }
 	
@@ -1125,8 +1126,8 @@ public class LevelupObjectController : MonoBehaviour, IListItem
 	
 	private void LoadGameLevels()
 	{
-		// On load, a doubling is reapplied for every reached level above 0. FromDictionary resets
-		// ModifiedTime to 0 first so the doublings are not counted twice.
+		// On load, a doubling and the level's bonus are reapplied for every reached level above 0.
+		// FromDictionary resets ModifiedTime and ValueModifier first so they are not counted twice.
 		List<GameLevel> levels = LevelUpObjectManager.Instance.GetAllGameLevels((int)CurrentCount);
 		//iterate through all giving the bonus speeds
 		for (int i = 0; i < levels.Count; i++)
@@ -1134,6 +1135,10 @@ public class LevelupObjectController : MonoBehaviour, IListItem
 			GameLevel level = levels[i];
 			if(level.level > 0)
 			{
+				if(level.bonus > 1)
+				{
+					UpgradeTopic(level.type, level.bonus);
+				}
 				UpgradeTopic(ClickerConstants.UpgradeType.Speed, 2); //double the speed
 			}
 		}

@@ -209,17 +209,18 @@ public class PopupDialog : MonoBehaviour
     }
 
     /// <summary>
-    /// The OK button and the yes button both route here. The callback runs before hiding, so a
-    /// callback that opens a new dialog has it closed and cleared right after.
+    /// The OK button and the yes button both route here. The dialog hides before the callback
+    /// runs, so a callback that opens a new dialog keeps it shown.
     /// </summary>
     public void OnClickYes()
     {
-        if (OnClickOk != null)
-        {
-            OnClickOk();
-        }
-
+        objectDelegate response = OnClickOk;
         HideDialog();
+
+        if (response != null)
+        {
+            response();
+        }
     }
 
     /// <summary>

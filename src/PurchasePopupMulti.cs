@@ -13,6 +13,7 @@ public class PurchasePopupMulti : PurchasePopups {
     private TweenScale _imageScale;
 
     public override void BeginAnimation(double amount) {
+        StopAllCoroutines();
         _doLerpEnding = false;
 
         ResetPanel();

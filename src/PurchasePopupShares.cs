@@ -16,6 +16,8 @@ public class PurchasePopupShares : PurchasePopups {
     TweenScale _dataScale;
 
     public override void BeginAnimation(double amount) {       
+        StopAllCoroutines();
+        if (_dataScale != null) _dataScale.enabled = false;
         if(shareExplosion != null) shareExplosion.gameObject.layer = LayerMask.NameToLayer("Particle");
 
         // The count restarts at zero on every call, even if a previous animation was still
@@ -116,6 +118,7 @@ public class PurchasePopupShares : PurchasePopups {
 
     void OnDisable() {
         StopAllCoroutines();
+        if (_dataScale != null) _dataScale.enabled = false;
         ShowPopup(false);
     }
 }

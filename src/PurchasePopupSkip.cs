@@ -15,6 +15,8 @@ public class PurchasePopupSkip : PurchasePopups {
     TweenScale _dataScale;
 
     public override void BeginAnimation(double amount) {
+        StopAllCoroutines();
+        if (_dataScale != null) _dataScale.enabled = false;
         if(cashExplosion != null) cashExplosion.gameObject.layer = LayerMask.NameToLayer("Particle");
 
         _amount = amount;
@@ -109,10 +111,12 @@ public class PurchasePopupSkip : PurchasePopups {
     }
 
     /// <summary>
-    /// Stops the pulse timer so the popup cannot start fading after it is shown again.
+    /// Stops the pulse timer and the pulse so the popup cannot start fading or pulsing after it is
+    /// shown again.
     /// </summary>
     void OnDisable() {
         StopAllCoroutines();
+        if (_dataScale != null) _dataScale.enabled = false;
         ShowPopup(false);
     }
 }

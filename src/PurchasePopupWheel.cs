@@ -10,6 +10,7 @@ public class PurchasePopupWheel : PurchasePopups {
     private TweenScale _imageScale;
 
     public override void BeginAnimation(double amount) {
+        StopAllCoroutines();
         _doLerpEnding = false;
 
         ResetPanel();

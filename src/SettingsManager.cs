@@ -88,11 +88,10 @@ public class SettingsManager : MonoBehaviour {
                         _adBoostExpirationMinutes = JSONTools.ReadInt(data["Value"]);
                     }
 
-                    // The bonus is read as an int, so a fractional value from the server loses its
-                    // fraction. It is also pushed into InvestorManager at once instead of waiting
-                    // to be read.
+                    // The bonus is pushed into InvestorManager at once instead of waiting to be
+                    // read.
                     if (setting.Equals("INITIAL_SHARE_BONUS")) {
-                        _startingInvestorBonus = JSONTools.ReadInt(data["Value"]);
+                        _startingInvestorBonus = JSONTools.ReadFloat(data["Value"]);
                         InvestorManager.Instance.Bonus = _startingInvestorBonus;
                     }
                 }

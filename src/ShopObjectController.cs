@@ -218,13 +218,15 @@ public class ShopObjectController : MonoBehaviour, IListItem
         if(!IsPurchaseable)
         {
             Debug.Log("Can't purchase: " + _itemName);
-            // The shortfall is always measured against gold, whatever CashType is. For example,
+            // The shortfall is measured against the balance of the item's currency. For example,
             // price 50 with 30 gold gives 20.
-            double cost = _price - ClickerGameController.Instance.CurrentGoldTotal;
+            bool cash = CashType == ClickerConstants.CashType.Cash;
+            double cost = _price - (cash ? ClickerGameController.Instance.CurrentCashTotal : ClickerGameController.Instance.CurrentGoldTotal);
             
             string title = LocalizationManager.Instance.GetLocalizedText("Dialog_Not_Enough_Gold_Title", "Not Enough Gold");
-            string message = LocalizationManager.Instance.GetLocalizedText("Dialog_Not_Enough_Gold_Description_2", "You need {0} more gold bars to purchase this");
-            message = string.Format(message, cost.ToString());
+            string message = cash ? LocalizationManager.Instance.GetLocalizedText("Dialog_Not_Enough_Cash_Description", "You need {0} more to purchase this")
+                : LocalizationManager.Instance.GetLocalizedText("Dialog_Not_Enough_Gold_Description_2", "You need {0} more gold bars to purchase this");
+            message = string.Format(message, cash ? ClickerHelpers.PrettyPrintCash(cost) : cost.ToString());
             TutorialManager.Instance.ShowManualTutorial(message, true, true);
             return;
         }

@@ -141,8 +141,8 @@ public class SoundManager : MonoBehaviour
         if(musicSource != null)
         {
             musicSource.enabled = IsSoundEnabled();
-            // Drops references to the pooled sources but does not remove the components. Later
-            // sounds add fresh AudioSources.
+            // Removes the pooled sources; later sounds add fresh AudioSources.
+            soundSource.ForEach(source => Destroy(source));
             soundSource.Clear();
         }
     }

@@ -47,10 +47,10 @@ public class SpinWheel : MonoBehaviour
     {
         if(animationCurve != null)
         {
-            // Random.Range with float arguments treats max as inclusive, so the +1 widens the
-            // range by one. For example, min 10 and max 20 pick from 10 to 21.
-            float speed = Random.Range(wheelThresholds.minSpeed, wheelThresholds.maxSpeed + 1);
-            float timer = Random.Range(wheelThresholds.minTime, wheelThresholds.maxTimer + 1);
+            // Random.Range with float arguments treats max as inclusive. For example, min 10 and
+            // max 20 pick from 10 to 20.
+            float speed = Random.Range(wheelThresholds.minSpeed, wheelThresholds.maxSpeed);
+            float timer = Random.Range(wheelThresholds.minTime, wheelThresholds.maxTimer);
             if(!AdBoostManager.Instance.HasSpunWheelOnce)
             {
                 speed = speed4x;
@@ -111,11 +111,10 @@ public class SpinWheel : MonoBehaviour
         while (timer < totalTime) 
         {
             float curve = animationCurve.Evaluate(timer);
-            // Each frame rotates clockwise by half the curve value. Timer advances by
-            // fixedDeltaTime rather than the frame delta, so the real spin length depends on frame
-            // rate.
-            wheelTranform.Rotate(new Vector3(0,0,-1) * curve * 0.5F);
-            timer += Time.fixedDeltaTime;
+            // Rotates clockwise by half the curve value per fixed step's worth of frame time, and
+            // the timer advances by the frame time, so the spin is the same at any frame rate.
+            wheelTranform.Rotate(new Vector3(0,0,-1) * curve * 0.5F * (Time.deltaTime / Time.fixedDeltaTime));
+            timer += Time.deltaTime;
 
             yield return null;
         }

@@ -54,10 +54,11 @@ public class TIRPCubedManager : Singleton<TIRPCubedManager>
 			loginAttempts++;
 		}
 
-		if ( !CoreObjectManager.ServerConnection.IsReady && connectionSuccessfulCallback != null )
+		if ( !CoreObjectManager.ServerConnection.IsReady )
 		{
 			// Connection to server failed, can not proceed with login
-			connectionSuccessfulCallback( false );
+			if ( connectionSuccessfulCallback != null )
+				connectionSuccessfulCallback( false );
 		}
 		else
 		{

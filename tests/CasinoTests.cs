@@ -125,6 +125,9 @@ public class CasinoTests : GameTest
 		Assert.False(SecondCasino.IsPurchased);
 		Assert.True(CasinoManager.Instance.casinoControllers[0].Casino.IsPurchased);
 		Assert.Contains("[Casino1 of 6: Lucky Start] arrows: VegaJankyGreyArrowLeft / ArrowRight\n", host.Run("show"));
+		CasinoUISelector selector = Object.FindObjectOfType<CasinoUISelector>();
+		Assert.Equal(1, selector.backgrounds[0].alpha);
+		Assert.Equal(0, selector.backgrounds[1].alpha);
 	}
 
 	[Fact]

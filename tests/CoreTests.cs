@@ -294,6 +294,41 @@ public class CoreTests : GameTest
 	}
 
 	[Fact]
+	public void ALevelsProfitBonusIsAppliedAgainWhenTheSaveIsLoaded()
+	{
+		GameHost host = StartPastTheFte(5000);
+		GameLevel first = LevelUpObjectManager.Instance.GetAllGameLevels(25)[1];
+		first.bonus = 3;
+		first.type = ClickerConstants.UpgradeType.Profit;
+		host.Run("tap multiplier");
+		host.Run("tap multiplier");
+		host.Run("tap more 1");
+		host.Run("wait 0.5");
+		double perSecond = Machine(1).ValuePerSecond;
+		Assert.Equal(52 * 3 * 4, perSecond, 9);
+
+		var save = new Dictionary<string, object>();
+		Machine(1).ToDictionary(save);
+		Machine(1).ResetData();
+		Machine(1).FromDictionary((Dictionary<string, object>)save[Machine(1).ObjectId]);
+
+		Assert.Equal(perSecond, Machine(1).ValuePerSecond, 9);
+	}
+
+	[Theory]
+	[InlineData(ClickerConstants.UpgradeType.Profit)]
+	[InlineData(ClickerConstants.UpgradeType.Speed)]
+	public void ADowngradeByTwoHalvesWhatAMachineEarnsPerSecond(ClickerConstants.UpgradeType type)
+	{
+		StartPastTheFte(0);
+		double perSecond = Machine(1).ValuePerSecond;
+
+		Machine(1).DowngradeTopic(type, 2);
+
+		Assert.Equal(perSecond / 2, Machine(1).ValuePerSecond, 9);
+	}
+
+	[Fact]
 	public void OfflineEarningsCountWholeCyclesUnlessTheRemainderIsAsked()
 	{
 		GameHost host = StartPastTheFte(100);

@@ -109,6 +109,10 @@ public class PCubedTests : GameTest
 
 			Assert.Equal(new[] { TIRForcedUpgradeHandler.ForceUpgradeLink }, Application.OpenedURLs);
 			Assert.DoesNotContain("[dialogScreen]", host.Run("show"));
+
+			host.Run("tap Login to PCubed");
+			host.Run("wait 6");
+			Assert.DoesNotContain("ServerTaskMachine", host.Run("show"));
 		}
 		finally
 		{

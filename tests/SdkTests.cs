@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Web;
@@ -53,6 +54,25 @@ public class SdkTests : GameTest
 		Assert.Contains(events, e => e.Contains("ov:Share Claim Count=1") && e.Contains("Progress Type=Share Claim"));
 		Assert.Equal(2, events.Count(e => e.StartsWith("log: Analytics: ActiveMinute {")));
 		Assert.Contains(events, e => e.StartsWith("log: Analytics: ActiveMinute {ov:Active Minute #=2,"));
+	}
+
+	[Fact]
+	public void AnalyticsReadsItsStartTimeAfterTheDeviceChangesRegion()
+	{
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		try
+		{
+			CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+			GameHost.Start().Run("quit");
+			CultureInfo.CurrentCulture = new CultureInfo("en-US");
+			GameHost.Start();
+
+			Assert.InRange(ClickerAnalytics.Instance.GameRealTimeSeconds, 0, 60);
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = culture;
+		}
 	}
 
 	[Fact]

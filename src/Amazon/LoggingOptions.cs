@@ -15,14 +15,14 @@ namespace Amazon
         /// <summary>
         /// Use the log4net logging framework (http://logging.apache.org).
         /// </summary>
-        Log4Net,
+        Log4Net = 1,
         /// <summary>
         /// Use the logger built in to the System.Diagnostics namespace.
         /// </summary>
-        SystemDiagnostics,
+        SystemDiagnostics = 2,
         /// <summary>
         /// Use the logger built in to Unity.
         /// </summary>
-        UnityLogger,
+        UnityLogger = 4,
     }
 }
