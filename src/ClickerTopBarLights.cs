@@ -22,7 +22,7 @@ public class ClickerTopBarLights : MonoBehaviour {
         get
         {
             if (_instance == null) {
-                _instance = FindObjectOfType<ClickerTopBarLights>() as ClickerTopBarLights;
+                _instance = FindObjectOfType<ClickerTopBarLights>();
             }
             return _instance;
         }

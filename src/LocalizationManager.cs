@@ -100,22 +100,22 @@ public class LocalizationManager
     /// </summary>
     private void PrintCultureNames()
     {
-        var cultureInfo = new List<string>();
+        var lines = new List<string>();
 
         foreach (CultureInfo ci in CultureInfo.GetCultures(CultureTypes.AllCultures))
         {
             string specCultureName = "(none)";
             try { specCultureName = CultureInfo.CreateSpecificCulture(ci.Name).Name; }
             catch { }
-            cultureInfo.Add(string.Format("{0,-12}{1,-12}{2}", ci.Name, specCultureName, ci.EnglishName));
+            lines.Add(string.Format("{0,-12}{1,-12}{2}", ci.Name, specCultureName, ci.EnglishName));
         }
-        cultureInfo.Sort();
+        lines.Sort();
 
         UnityEngine.Debug.LogWarning("CULTURE   SPEC.CULTURE  ENGLISH NAME");
         UnityEngine.Debug.LogWarning("--------------------------------------------------------------");
-        foreach (var culture in cultureInfo)
+        foreach (var line in lines)
         {
-            UnityEngine.Debug.LogWarning(culture);
+            UnityEngine.Debug.LogWarning(line);
         }
     }
 
@@ -223,17 +223,17 @@ public class LocalizationManager
 
 			for(int i = 0; i < localizationData.Count; i++)
 			{
-				var engLocalization = localizationData[i] as Dictionary<string, object>;
+				var row = localizationData[i] as Dictionary<string, object>;
 				var localization = new Dictionary<string, string>();
-				string key = engLocalization["Key"].ToString();
+				string key = row["Key"].ToString();
 
 
 
-				foreach(string localeID in engLocalization.Keys)
+				foreach(string localeID in row.Keys)
 				{
 					if(!localeID.Equals("Key"))
 					{
-						localization.Add(localeID, engLocalization[localeID].ToString());
+						localization.Add(localeID, row[localeID].ToString());
 					}
 				}
 
@@ -259,25 +259,25 @@ public class LocalizationManager
 
 		if(_localizations.ContainsKey(localizationKey))
 		{
-			var localizedString = _localizations[localizationKey];
+			var textsByLocale = _localizations[localizationKey];
 
-			if(localizedString.ContainsKey(_localeCode))
+			if(textsByLocale.ContainsKey(_localeCode))
 			{
-				if(localizedString[_localeCode].Length > 0)
+				if(textsByLocale[_localeCode].Length > 0)
 				{
-					localizedText = localizedString[_localeCode];
+					localizedText = textsByLocale[_localeCode];
 				}
 			}
 			else // no regional strings for this key
 			{
 				var neutralLocale = GetShortLocaleCode();
 
-				if(neutralLocale != null && localizedString.ContainsKey(neutralLocale))
+				if(neutralLocale != null && textsByLocale.ContainsKey(neutralLocale))
 				{
 
-					if(localizedString[neutralLocale].Length > 0)
+					if(textsByLocale[neutralLocale].Length > 0)
 					{
-						localizedText = localizedString[neutralLocale];
+						localizedText = textsByLocale[neutralLocale];
 					}
 				}
 			}

@@ -23,7 +23,7 @@ public class RateGamePopup : MonoBehaviour
         {
             if (_instance == null)
             {
-                _instance = GameObject.FindObjectOfType<RateGamePopup>() as RateGamePopup;
+                _instance = GameObject.FindObjectOfType<RateGamePopup>();
             }
             return _instance;
         }

@@ -10,7 +10,7 @@ public class SettingsManager : MonoBehaviour {
     public static SettingsManager Instance {
         get {
             if (_instance == null) {
-                _instance = GameObject.FindObjectOfType<SettingsManager>() as SettingsManager;
+                _instance = GameObject.FindObjectOfType<SettingsManager>();
             }
             return _instance;
         }

@@ -41,7 +41,7 @@ public class ShopManager : MonoBehaviour {
     public static ShopManager Instance {
         get {
             if (_instance == null) {
-                _instance = GameObject.FindObjectOfType<ShopManager>() as ShopManager;
+                _instance = GameObject.FindObjectOfType<ShopManager>();
             }
             return _instance;
         }
