@@ -263,8 +263,7 @@ public static class ClickerHelpers
             suffix = "E+" + lastPart + " illion";
         }
 
-        string[] retVal = { numberString,  suffix};
-        return retVal;
+        return new string[] { numberString, suffix };
     }
 
     //
@@ -307,11 +306,11 @@ public static class ClickerHelpers
     /// </summary>
     public static bool TryParseEnum<TEnum>(string value, bool ignoreCase, out TEnum result) where TEnum : struct
     {
-        var members = typeof(TEnum);
-        if (members.IsEnum == false)
+        var enumType = typeof(TEnum);
+        if (enumType.IsEnum == false)
         {
             throw new ArgumentException(string.Format("Type '{0}' is not an enum",
-                members.FullName));
+                enumType.FullName));
         }
 
         // Null, empty or whitespace input fails without calling Enum.Parse.
@@ -322,7 +321,7 @@ public static class ClickerHelpers
         }
         try
         {
-            result = (TEnum)Enum.Parse(members, value, ignoreCase);
+            result = (TEnum)Enum.Parse(enumType, value, ignoreCase);
             return true;
         }
         catch (Exception)

@@ -24,8 +24,7 @@ public class JSONTools
 
 		if(obj.GetType() == typeof(string))
 		{
-			var testStr = MiniJsonEL.Json.Deserialize(obj as string);
-			return testStr as List<object>;
+			return MiniJsonEL.Json.Deserialize(obj as string) as List<object>;
 		}
 
 		return obj as List<object>;
@@ -84,8 +83,7 @@ public class JSONTools
 		}
 		else if(obj.GetType() == typeof(int))
 		{
-			int val = (int)obj;
-			return (double)val;
+			return (double)((int)obj);
 		}
 		else if(obj.GetType() == typeof(float))
 		{
@@ -100,8 +98,7 @@ public class JSONTools
 
 	public static float ReadFloat(object obj)
 	{
-		double readDouble = JSONTools.ReadDouble(obj);
-		return System.Convert.ToSingle(readDouble);
+		return System.Convert.ToSingle(JSONTools.ReadDouble(obj));
 	}
 
 	#endregion

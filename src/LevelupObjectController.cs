@@ -357,22 +357,19 @@ public class LevelupObjectController : MonoBehaviour, IListItem
             }
 			if (dictData.ContainsKey("StartingPrice"))
             {
-                double value = JSONTools.ReadDouble(dictData["StartingPrice"]);
-                this.StartingPrice = value;
+                this.StartingPrice = JSONTools.ReadDouble(dictData["StartingPrice"]);
 				this._currentBasePrice = this.StartingPrice;
             }
 			
 			if (dictData.ContainsKey("StartingTime"))
             {
-				double value = JSONTools.ReadDouble(dictData["StartingTime"]);
-                this._startingTimer = value;
+                this._startingTimer = JSONTools.ReadDouble(dictData["StartingTime"]);
 				this._currentTimer = this._startingTimer;
             }
 			
 			if (dictData.ContainsKey("StartingValue"))
             {
-				double value = JSONTools.ReadDouble(dictData["StartingValue"]);
-                this.StartingValue = value;
+                this.StartingValue = JSONTools.ReadDouble(dictData["StartingValue"]);
             }
 			if (dictData.ContainsKey("Inflation"))
             {
@@ -509,9 +506,8 @@ public class LevelupObjectController : MonoBehaviour, IListItem
 
     void Awake()
     {
-		ClickerGameController gameController = ClickerGameController.Instance;
 		// Events are subscribed in Awake and never unsubscribed in this class.
-		gameController.onChangePurchaseMultiplier += this.SetCostBasedOnBuyMulitplier;
+		ClickerGameController.Instance.onChangePurchaseMultiplier += this.SetCostBasedOnBuyMulitplier;
 		AdBoostManager.Instance.onMultiplierChanged += this.UpdateDisplayData;
 		ShopManager.Instance.onMultiplierChanged += this.UpdateDisplayData;
 		LevelUpObjectManager.Instance.onDataUpdate += this.UpdateDisplayData;
@@ -860,9 +856,9 @@ public class LevelupObjectController : MonoBehaviour, IListItem
 				TutorialManager.Instance.TutorialAction();
 				if (purchaseScaler != null)
 				{
-					Transform transform = purchaseScaler.transform;
+					Transform scalerTransform = purchaseScaler.transform;
 					purchaseScaler = null;
-					transform.localScale = new Vector3(1, 1, 1);
+					scalerTransform.localScale = new Vector3(1, 1, 1);
 				}
 			}
 			
@@ -956,7 +952,7 @@ public class LevelupObjectController : MonoBehaviour, IListItem
 	
 	public bool IsSuperSpeed()
 	{
-		return CurrentTimer < 0.5;
+		return CurrentTimer < SliderThreshold;
 	}
 	
 	/// <summary>
@@ -1144,8 +1140,7 @@ public class LevelupObjectController : MonoBehaviour, IListItem
 		}
 		
 		// This assumes the list is never empty. An empty list would throw here.
-		GameLevel lastLevel = levels[levels.Count - 1];
-		_currentGameLevel = lastLevel;
+		_currentGameLevel = levels[levels.Count - 1];
 		ChangeGameLevelImage();
 	}
 	
