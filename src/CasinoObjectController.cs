@@ -187,8 +187,7 @@ public class CasinoObjectController : MonoBehaviour, IListItem
 			{
 				// Parsed through JSONTools so the value can arrive in any of the numeric shapes
 				// that helper reads.
-				double cost = JSONTools.ReadDouble(data["Cost"]);	
-				this._price = cost;
+				this._price = JSONTools.ReadDouble(data["Cost"]);
 			}
 			
 			if (data.ContainsKey("CashType"))

@@ -34,7 +34,7 @@ public class CasinoUISelector : MonoBehaviour
 	private bool switchComplete;
 	private bool shiftingRight;
 	
-	private Vector3 newPostion;
+	private Vector3 newPosition;
 	private TweenScale arrowScaleRight;
 	private TweenScale arrowScaleLeft;
 	
@@ -66,7 +66,7 @@ public class CasinoUISelector : MonoBehaviour
 		// swipes that arrive while a move is pending or running.
 		if(mainGrid != null && switchComplete && !doSwitch && currentPage < PageCount)
 		{
-			newPostion = new Vector3(mainGrid.localPosition.x - 640, mainGrid.localPosition.y, mainGrid.localPosition.z);
+			newPosition = new Vector3(mainGrid.localPosition.x - 640, mainGrid.localPosition.y, mainGrid.localPosition.z);
 			currentPage++;
 			doSwitch = true;
 			shiftingRight = false;
@@ -95,7 +95,7 @@ public class CasinoUISelector : MonoBehaviour
 		
 		if(mainGrid != null && switchComplete && !doSwitch && currentPage > 1)
 		{
-			newPostion = new Vector3(mainGrid.localPosition.x + 640, mainGrid.localPosition.y, mainGrid.localPosition.z);
+			newPosition = new Vector3(mainGrid.localPosition.x + 640, mainGrid.localPosition.y, mainGrid.localPosition.z);
 			currentPage--;
 			doSwitch = true;
 			shiftingRight = true;
@@ -168,20 +168,20 @@ public class CasinoUISelector : MonoBehaviour
 			timeSinceStarted += Time.deltaTime;
 	        // The lerp fraction grows with elapsed time, which gives an ease-out. By the time
 	        // timeSinceStarted * speed reaches 1, the grid is exactly on target.
-	        mainGrid.transform.localPosition = Vector3.Lerp(mainGrid.transform.localPosition, newPostion, timeSinceStarted * speed);
+	        mainGrid.transform.localPosition = Vector3.Lerp(mainGrid.transform.localPosition, newPosition, timeSinceStarted * speed);
 			if(nameObjects != null)
 				nameObjects.localPosition = mainGrid.transform.localPosition;
 			
 			// Snaps once the grid is within 10 units of the target, because the lerp would
 			// otherwise only approach it.
-			if((!shiftingRight && mainGrid.transform.localPosition.x <= newPostion.x + 10) || (shiftingRight && mainGrid.transform.localPosition.x >= newPostion.x - 10))
+			if((!shiftingRight && mainGrid.transform.localPosition.x <= newPosition.x + 10) || (shiftingRight && mainGrid.transform.localPosition.x >= newPosition.x - 10))
 			{
-				mainGrid.transform.localPosition = newPostion;
+				mainGrid.transform.localPosition = newPosition;
 				if(nameObjects != null)
 					nameObjects.localPosition = mainGrid.transform.localPosition;
 				
 				switchComplete = true;
-				newPostion = Vector3.zero;
+				newPosition = Vector3.zero;
 				
 				// Both backgrounds must be non-null here; there is no null check, unlike in
 				// LerpBackgrounds.

@@ -102,8 +102,8 @@ public class FairieManager : MonoBehaviour
 		}
 
 		//Lets cycle through the games based on games active
-		int persentCount = GamesActive / 5;
-		for (int i = 0; i < persentCount; i++)
+		int presentCount = GamesActive / 5;
+		for (int i = 0; i < presentCount; i++)
 		{
 			// Read before ShowTutorial below, which may mark the tutorial seen; the first present
 			// then shows at once and never expires.
@@ -127,16 +127,16 @@ public class FairieManager : MonoBehaviour
 					// Only grant prizes if the player has completed the pre pre tutorial. We dont want to grant prizes if they dont understand what they are
 					if (TutorialManager.Instance.IsPreTutorialsComplete())
 					{
-						float prizePercent = UnityEngine.Random.Range(0f, 100f);
-						float currentCount = 0f;
+						float roll = UnityEngine.Random.Range(0f, 100f);
+						float cumulativePercent = 0f;
 
 						//Lets loop through the prizes and see which one this is
 						for (int j = 0; j < _prizePercents.Count; j++) 
 						{
-							currentCount += _prizePercents[j];
+							cumulativePercent += _prizePercents[j];
 							// If the percents sum under 100 and the roll exceeds the total, no
 							// branch matches and the prize stays Cash.
-							if (prizePercent <= currentCount) 
+							if (roll <= cumulativePercent) 
 							{
 								prizeForPres = (ClickerConstants.Prize)j;
 								break;
@@ -206,15 +206,15 @@ public class FairieManager : MonoBehaviour
 					// Check the simple variables for the fairie
 					if (fairie.Equals("CashPrizePercent"))
 					{
-						_prizePercents[0] = JSONTools.ReadFloat(item["Value"]);
+						_prizePercents[(int)ClickerConstants.Prize.Cash] = JSONTools.ReadFloat(item["Value"]);
 					}
                     else if (fairie.Equals("SharePrizePercent"))
 					{
-						_prizePercents[1] = JSONTools.ReadFloat(item["Value"]);
+						_prizePercents[(int)ClickerConstants.Prize.Shares] = JSONTools.ReadFloat(item["Value"]);
 					}
                     else if (fairie.Equals("GoldPrizePercent"))
 					{
-						_prizePercents[2] = JSONTools.ReadFloat(item["Value"]);
+						_prizePercents[(int)ClickerConstants.Prize.Gold] = JSONTools.ReadFloat(item["Value"]);
 					}
                     else if (fairie.Equals("MinPrizeTime"))
 					{

@@ -141,9 +141,9 @@ public class IAPStoreManager : MonoBehaviour
 		}
 	}
 
-	public void InitiatePurchase(string purchasebleItemId)
+	public void InitiatePurchase(string purchasableItemId)
 	{
-		Debug.Log("Purchasing " + purchasebleItemId);
+		Debug.Log("Purchasing " + purchasableItemId);
 
 		if (IAPStoreController != null)	
 		{
@@ -152,7 +152,7 @@ public class IAPStoreManager : MonoBehaviour
 			IAPStoreController.enabled = false;
 		}
 
-		Unibiller.initiatePurchase(purchasebleItemId);
+		Unibiller.initiatePurchase(purchasableItemId);
 	}
 
 	private void onBillerReady(UnibillState state)
@@ -186,12 +186,12 @@ public class IAPStoreManager : MonoBehaviour
 		PurchasableItem item = e.PurchasedItem;
 		// Price tier is read from the iOS bundle on every platform; it defaults to 1 when absent.
 		Dictionary<string, object> bundle = item.platformBundles[Unibill.Impl.BillingPlatform.iOS_AppStore];
-		int price = 1;
+		int priceTier = 1;
 		if (bundle != null && bundle.ContainsKey("appleAppStorePriceTier") && bundle["appleAppStorePriceTier"] != null)
 		{
-			price = Convert.ToInt32(bundle["appleAppStorePriceTier"]);
+			priceTier = Convert.ToInt32(bundle["appleAppStorePriceTier"]);
 		}
-		ClickerAnalytics.Instance.ReportRealPurchase(item.LocalId, price, e.Receipt);
+		ClickerAnalytics.Instance.ReportRealPurchase(item.LocalId, priceTier, e.Receipt);
 		// Saved only on the first purchase, switching the store from first-time to regular offers.
 		if (!ClickerGameController.Instance.HasBoughtGold)
 		{

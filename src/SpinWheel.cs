@@ -186,12 +186,12 @@ public class SpinWheel : MonoBehaviour
     {
         if(_isSpinning)
         {
-            SpinWheelData lData = wheelData[Random.Range(0, wheelData.Count)];
+            SpinWheelData zone = wheelData[Random.Range(0, wheelData.Count)];
             int multiplierValue = 2;
-            if(lData != null)
+            if(zone != null)
             {
-                multiplierValue = lData.GetRealValue();
-                wheelTranform.localEulerAngles = new Vector3(0f, 0f, lData.GetMiddleOfZone());
+                multiplierValue = zone.GetRealValue();
+                wheelTranform.localEulerAngles = new Vector3(0f, 0f, zone.GetMiddleOfZone());
             }
             int actualValue = ClickerGameController.Instance.HasBought4xWheel ? 4 : multiplierValue;
             AdBoostManager.Instance.SetMultiplier(actualValue);
@@ -247,12 +247,12 @@ public class SpinWheelData
     /// </summary>
     public int GetRealValue()
     {
-        int lAct = value;
+        int realValue = value;
         if(ClickerGameController.Instance.HasBought4xWheel)
         {
-            lAct ++;
+            realValue ++;
         }
-        return lAct;
+        return realValue;
     }
 
     /// <summary>
