@@ -96,10 +96,10 @@ public class FairiePresent
 			{
 				if (_currentPrize == ClickerConstants.Prize.Cash)
 				{
-					double gold = LevelUpObjectManager.Instance.TotalValuePerSecondForAllGames() * _prizeReward;
-                    ClickerGameController.Instance.AddCash(gold);
+					double cash = LevelUpObjectManager.Instance.TotalValuePerSecondForAllGames() * _prizeReward;
+                    ClickerGameController.Instance.AddCash(cash);
 
-					ObjectForPrize.presentLabel.text = "+ $" + ClickerHelpers.PrettyPrintDouble(gold) ;
+					ObjectForPrize.presentLabel.text = "+ $" + ClickerHelpers.PrettyPrintDouble(cash) ;
 					particle.PlayCashParticle();
 				}
 				else if (_currentPrize == ClickerConstants.Prize.Shares)

@@ -61,8 +61,7 @@ public class Investor
 			{
 				// Price starts equal to StartingPrice. UpdateCost restores this, and no shown code
 				// scales it.
-				var cost = JSONTools.ReadDouble(data["Cost"]);
-				this.StartingPrice = cost;
+				this.StartingPrice = JSONTools.ReadDouble(data["Cost"]);
 				this.Price = this.StartingPrice;
 			}
 

@@ -8,7 +8,7 @@ using System.Collections;
 public class PurchasePopupShares : PurchasePopups {
     public ParticleSystem shareExplosion;
     
-    double _startingAmount = 0;
+    double _displayedAmount = 0;
 
     bool _doLerpAmount = false;
     bool _doLerpEnding = false;
@@ -22,7 +22,7 @@ public class PurchasePopupShares : PurchasePopups {
 
         // The count restarts at zero on every call, even if a previous animation was still
         // running.
-        _startingAmount = 0;
+        _displayedAmount = 0;
         _amount = amount;
         _doLerpEnding = false;
         _doLerpAmount = false;
@@ -40,19 +40,19 @@ public class PurchasePopupShares : PurchasePopups {
     void LerpAmounts() {       
         // The lerp only approaches the target, so counting stops at 95% and jumps to the full
         // amount. This branch also fires at once when the amount is zero or negative.
-        if (_amount * 0.95 <= _startingAmount) {
+        if (_amount * 0.95 <= _displayedAmount) {
             _doLerpAmount = false;
-            _startingAmount = _amount;
+            _displayedAmount = _amount;
 
 		    if(shareExplosion != null) shareExplosion.Play();
             SoundManager.Instance.PlaySoundType(ClickerSound.celebration, 0.7f);
 
             StartCoroutine(DoEnding());
         }
-        else if (_startingAmount < _amount) {
+        else if (_displayedAmount < _amount) {
             // Moves 3% of the remaining gap per fixed step; for 1000 it goes 0, 30, 59.1, reaching
             // 950 after about 99 steps.
-            _startingAmount = DoubleLerp(_startingAmount, _amount, 0.03);
+            _displayedAmount = DoubleLerp(_displayedAmount, _amount, 0.03);
         }
 
         SetDataLabel();
@@ -72,7 +72,7 @@ public class PurchasePopupShares : PurchasePopups {
 
     void SetDataLabel() {
         if (dataLabel != null) {
-            dataLabel.text = "+" + ClickerHelpers.PrettyPrintDouble(_startingAmount,2);
+            dataLabel.text = "+" + ClickerHelpers.PrettyPrintDouble(_displayedAmount,2);
         }
     }
 

@@ -7,7 +7,7 @@ using System.Collections;
 public class PurchasePopupSkip : PurchasePopups {
     public ParticleSystem cashExplosion;
 
-    double _startingAmount = 0;
+    double _displayedAmount = 0;
 
     bool _doLerpAmount = false;
     bool _doLerpEnding = false;
@@ -20,7 +20,7 @@ public class PurchasePopupSkip : PurchasePopups {
         if(cashExplosion != null) cashExplosion.gameObject.layer = LayerMask.NameToLayer("Particle");
 
         _amount = amount;
-        _startingAmount = 0;
+        _displayedAmount = 0;
         _doLerpEnding = false;
         _doLerpAmount = false;
 
@@ -35,18 +35,18 @@ public class PurchasePopupSkip : PurchasePopups {
 
     void LerpAmounts() {       
         // Stops at 95% because the lerp never reaches the target, then shows the exact amount.
-        if (_amount * 0.95 <= _startingAmount) {
+        if (_amount * 0.95 <= _displayedAmount) {
             _doLerpAmount = false;
-            _startingAmount = _amount;
+            _displayedAmount = _amount;
 
             if(cashExplosion != null) cashExplosion.Play();
             SoundManager.Instance.PlaySoundType(ClickerSound.celebration, 0.7f);
 
             StartCoroutine(DoEnding(3f));
         }
-        else if (_startingAmount < _amount) {
+        else if (_displayedAmount < _amount) {
             // 3% of the remaining gap per fixed step; for 500: 0, 15, 29.55, and so on.
-            _startingAmount = DoubleLerp(_startingAmount, _amount, 0.03);
+            _displayedAmount = DoubleLerp(_displayedAmount, _amount, 0.03);
         }
 
         SetDataLabel();
@@ -66,7 +66,7 @@ public class PurchasePopupSkip : PurchasePopups {
 
     void SetDataLabel() {
         if (dataLabel != null) {
-            dataLabel.text = "+" + ClickerHelpers.PrettyPrintCash(_startingAmount,2);
+            dataLabel.text = "+" + ClickerHelpers.PrettyPrintCash(_displayedAmount,2);
         }
     }
 

@@ -34,7 +34,7 @@ public class ShopManager : MonoBehaviour {
     /// Scales linearly rather than compounding: 0 bought gives 1x, 1 gives 3x, 2 gives 6x. Values
     /// are converted through float, so large counts lose precision.
     /// </summary>
-    public double ShopMultiplier { get { return _multipliersPurchased > 0 ? (System.Convert.ToSingle(3) * System.Convert.ToSingle(_multipliersPurchased)) : 1; } }
+    public double ShopMultiplier { get { return _multipliersPurchased > 0 ? (3f * System.Convert.ToSingle(_multipliersPurchased)) : 1; } }
     
 
     private static ShopManager _instance;
@@ -63,13 +63,11 @@ public class ShopManager : MonoBehaviour {
     /// This key must match the one in FromDictionary for saves to load.
     /// </summary>
     public Dictionary<string, object> ToDictionary() {
-        Dictionary<string, object> returnValue = new Dictionary<string,object>() {
+        return new Dictionary<string,object>() {
             {
                 "MultipliersPurchased", MultipliersPurchased
             }
         };
-
-        return returnValue;
     }
 
     public void FromDictionary(Dictionary<string, object> data) {

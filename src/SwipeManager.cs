@@ -51,7 +51,7 @@ public class SwipeManager : MonoBehaviour
 			if (t.phase == TouchPhase.Ended)
 			{
 				secondPressPos = new Vector2(t.position.x,t.position.y);
-				currentSwipe = new Vector3(secondPressPos.x - firstPressPos.x, secondPressPos.y - firstPressPos.y);
+				currentSwipe = new Vector2(secondPressPos.x - firstPressPos.x, secondPressPos.y - firstPressPos.y);
                 
 				if(currentSwipe.magnitude < minSwipeLength)
 				{

@@ -61,11 +61,11 @@ public sealed class UpgradesManager : MonoBehaviour
 
     public void FromDictionary(Dictionary<string, object> data)
     {
-        object statsDict = null;
+        object regularUpgrades = null;
 
-        if (data.TryGetValue("RegularUpgrades", out statsDict))
+        if (data.TryGetValue("RegularUpgrades", out regularUpgrades))
         {
-            Dictionary<string, object> dict = statsDict as Dictionary<string, object>;
+            Dictionary<string, object> dict = regularUpgrades as Dictionary<string, object>;
 
             if (dict != null && listController != null && listController.Items != null)
             {
