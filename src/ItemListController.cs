@@ -346,16 +346,16 @@ public class ItemListController : MonoBehaviour
 
     public void ShopListUpdate()
     {
-        ShopObjectController shopObj1x = Items.Find(item => item.ObjectId == "TimeWarp1") as ShopObjectController;
-        ShopObjectController shopObj4x = Items.Find(item => item.ObjectId == "Wheel4x") as ShopObjectController;
-        if (shopObj1x != null)
+        ShopObjectController timeWarp1Item = Items.Find(item => item.ObjectId == "TimeWarp1") as ShopObjectController;
+        ShopObjectController wheel4xItem = Items.Find(item => item.ObjectId == "Wheel4x") as ShopObjectController;
+        if (timeWarp1Item != null)
         {
             // The TimeWarp1 item is always hidden. Wheel4x is shown only until it has been bought.
-            shopObj1x.gameObject.SetActive(false);
+            timeWarp1Item.gameObject.SetActive(false);
         }
-        if (shopObj4x != null)
+        if (wheel4xItem != null)
         {
-            shopObj4x.gameObject.SetActive(!ClickerGameController.Instance.HasBought4xWheel);
+            wheel4xItem.gameObject.SetActive(!ClickerGameController.Instance.HasBought4xWheel);
         }
 
         UpdateGrid();

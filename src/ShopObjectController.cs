@@ -146,20 +146,19 @@ public class ShopObjectController : MonoBehaviour, IListItem
             }
             if(data.ContainsKey("Cost"))
             {
-                double value = JSONTools.ReadDouble(data["Cost"]);
-                Price = value;
+                Price = JSONTools.ReadDouble(data["Cost"]);
             }
             if(data.ContainsKey("CashType"))
             {
-                string type = data["CashType"].ToString();
-                CashType = ((ClickerConstants.CashType)System.Enum.Parse(typeof(ClickerConstants.CashType), type));
+                string cashType = data["CashType"].ToString();
+                CashType = ((ClickerConstants.CashType)System.Enum.Parse(typeof(ClickerConstants.CashType), cashType));
             }
             if(data.ContainsKey("Image"))
             {
-                string name = data["Image"].ToString();
+                string image = data["Image"].ToString();
                 if(imageSprite != null)
                 {
-                    imageSprite.spriteName = name;
+                    imageSprite.spriteName = image;
                 }
             }
             // Cost is formatted after both "Cost" and "CashType" are read, so the label shows the
@@ -179,8 +178,7 @@ public class ShopObjectController : MonoBehaviour, IListItem
     /// </summary>
     public void ToDictionary(Dictionary<string, object> data)
     {
-        Dictionary<string, object> dic = new Dictionary<string, object>();
-        data.Add(ObjectId, dic);
+        data.Add(ObjectId, new Dictionary<string, object>());
     }
     
     public void FromDictionary(Dictionary<string, object> data)
@@ -221,12 +219,12 @@ public class ShopObjectController : MonoBehaviour, IListItem
             // The shortfall is measured against the balance of the item's currency. For example,
             // price 50 with 30 gold gives 20.
             bool cash = CashType == ClickerConstants.CashType.Cash;
-            double cost = _price - (cash ? ClickerGameController.Instance.CurrentCashTotal : ClickerGameController.Instance.CurrentGoldTotal);
+            double shortfall = _price - (cash ? ClickerGameController.Instance.CurrentCashTotal : ClickerGameController.Instance.CurrentGoldTotal);
             
             string title = LocalizationManager.Instance.GetLocalizedText("Dialog_Not_Enough_Gold_Title", "Not Enough Gold");
             string message = cash ? LocalizationManager.Instance.GetLocalizedText("Dialog_Not_Enough_Cash_Description", "You need {0} more to purchase this")
                 : LocalizationManager.Instance.GetLocalizedText("Dialog_Not_Enough_Gold_Description_2", "You need {0} more gold bars to purchase this");
-            message = string.Format(message, cash ? ClickerHelpers.PrettyPrintCash(cost) : cost.ToString());
+            message = string.Format(message, cash ? ClickerHelpers.PrettyPrintCash(shortfall) : shortfall.ToString());
             TutorialManager.Instance.ShowManualTutorial(message, true, true);
             return;
         }
@@ -243,7 +241,7 @@ public class ShopObjectController : MonoBehaviour, IListItem
             string title = LocalizationManager.Instance.GetLocalizedText("Dialog_Shares_Claimed_Title", "Claim Shares");
             string message1 = LocalizationManager.Instance.GetLocalizedText("Dialog_Do_You_Want", "Are you sure you want to purchase");
             string message2 = LocalizationManager.Instance.GetLocalizedText("Dialog_Shares_Claimed_Description", "{0} shares without resetting?");
-            message2 = string.Format(message2, ClickerHelpers.PrettyPrintDouble(investorsGained, 2).ToString());
+            message2 = string.Format(message2, ClickerHelpers.PrettyPrintDouble(investorsGained, 2));
             PopupDialog.Instance.ShowYesNoDialog(title, message1, message2, delegate {
                 ShopManager.Instance.StartSharesAnimation(investorsGained);
                 cgc.InvestorsClaimed();
@@ -259,7 +257,7 @@ public class ShopObjectController : MonoBehaviour, IListItem
             string message1 = LocalizationManager.Instance.GetLocalizedText("Dialog_Do_You_Want", "Are you sure you want to purchase");
             string title = LocalizationManager.Instance.GetLocalizedText("Dialog_7_Day_Skip_Title", "7 Day Skip");
             string message2 = LocalizationManager.Instance.GetLocalizedText("Dialog_7_Day_Skip_Description", "7 day skip and earn ${0}?");
-            message2 = string.Format(message2, ClickerHelpers.PrettyPrintDouble(earnings, 2).ToString());
+            message2 = string.Format(message2, ClickerHelpers.PrettyPrintDouble(earnings, 2));
             PopupDialog.Instance.ShowYesNoDialog(title, message1, message2, delegate {
                 // The cash reward is added before PurchaseReceipt deducts the price. For a
                 // cash-priced item, the balance never dips below the price between the two calls.
@@ -333,8 +331,8 @@ public class ShopObjectController : MonoBehaviour, IListItem
         if(buyButton != null)
         {
             
-            string name = show == true ? purchaseableImageName: unpurchaseableImageName;
-            buyButton.spriteName = name;
+            string imageName = show == true ? purchaseableImageName: unpurchaseableImageName;
+            buyButton.spriteName = imageName;
 	        if(buyButton.transform.GetComponent<Collider>() != null)
             {
                 buyButton.transform.GetComponent<Collider>().enabled = show;

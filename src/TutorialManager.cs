@@ -208,11 +208,9 @@ public class TutorialManager : MonoBehaviour
 
             if (dict != null)
             {
-                List<Tutorial> list = _tutorialList;
-
                 foreach (KeyValuePair<string, object> kvp in dict)
                 {
-                    Tutorial t = list.Find(item => kvp.Key == item.ObjectID);
+                    Tutorial t = _tutorialList.Find(item => kvp.Key == item.ObjectID);
 
                     if (t != null)
                     {
@@ -275,7 +273,7 @@ public class TutorialManager : MonoBehaviour
     /// The manual tutorial is not stored as current, so TutorialAction does not reach it. It also
     /// does not stop running coroutines.
     /// </summary>
-    public void ShowManualTutorial(string text, bool helpCollliders = true, bool fullScreenTapping = false)
+    public void ShowManualTutorial(string text, bool helpColliders = true, bool fullScreenTapping = false)
     {
         Tutorial tut = new Tutorial(helpObject, helpLabel, textAnimator);
         tut.text = new List<string>() { text };
@@ -393,12 +391,10 @@ public class TutorialManager : MonoBehaviour
     /// </summary>
     public bool IsPreTutorialsComplete()
     {
-        bool complete = true;
-
         if (HasTutorialSeen(ClickerConstants.TutorialType.PreWheel) &&
             HasTutorialSeen(ClickerConstants.TutorialType.PreUpgrades) &&
             HasTutorialSeen(ClickerConstants.TutorialType.PrePerks) &&
-            HasTutorialSeen(ClickerConstants.TutorialType.PreShop) == complete)
+            HasTutorialSeen(ClickerConstants.TutorialType.PreShop))
         {
             return true;
         }

@@ -222,8 +222,7 @@ public class UpgradesObjectController : MonoBehaviour, IListItem
 
             if (data.ContainsKey("Cost"))
             {
-                double value = JSONTools.ReadDouble(data["Cost"]);
-                _price = value;
+                _price = JSONTools.ReadDouble(data["Cost"]);
             }
             if (data.ContainsKey("CashType"))
             {
@@ -339,11 +338,8 @@ public class UpgradesObjectController : MonoBehaviour, IListItem
 
     void SetCellActivity()
     {
-        bool show = true;
         // Visible only when not purchased and allowed to be shown.
-        bool canBeShown = (_isPurchased == false && CanBeShown == show);
-
-        gameObject.SetActive(canBeShown);
+        gameObject.SetActive(_isPurchased == false && CanBeShown);
     }
 
     public bool IsAvailableForPurchase()
