@@ -348,17 +348,17 @@ public class ClickerAnalytics : MonoBehaviour
 
             // Flags are sent in blocks of 100 per field, named Unlocks0, Unlocks1 and so on. For
             // example, 250 items give fields 0 to 2.
-            int numShops = 100;
-            for (int numSent = 0; numSent * numShops < items.Count; ++numSent)
+            int flagsPerField = 100;
+            for (int numSent = 0; numSent * flagsPerField < items.Count; ++numSent)
             {
                 unlockList = new List<string>();
-                for (int shopNumber = 0; shopNumber < numShops; ++shopNumber)
+                for (int shopNumber = 0; shopNumber < flagsPerField; ++shopNumber)
                 {
-                    if (numSent * numShops + shopNumber >= items.Count)
+                    if (numSent * flagsPerField + shopNumber >= items.Count)
                     {
                         break;
                     }
-                    unlockList.Add(items[numSent * numShops + shopNumber].IsPurchased ? "1" : "0");
+                    unlockList.Add(items[numSent * flagsPerField + shopNumber].IsPurchased ? "1" : "0");
                 }
 
                 ae.AddString("Unlocks" + numSent, string.Join(",", unlockList.ToArray()));
@@ -404,14 +404,14 @@ public class ClickerAnalytics : MonoBehaviour
 
         // Casino Stats
         unlockList = new List<string>();
-        List<CasinoController> casionControllerList = CasinoManager.Instance.casinoControllers;
+        List<CasinoController> casinoControllerList = CasinoManager.Instance.casinoControllers;
 
         // Casinos with no data are skipped, so positions in this string can shift.
-        for (int i = 0; i < casionControllerList.Count; ++i)
+        for (int i = 0; i < casinoControllerList.Count; ++i)
         {
-            if (casionControllerList[i].Casino != null)
+            if (casinoControllerList[i].Casino != null)
             {
-                unlockList.Add(casionControllerList[i].Casino.IsPurchased ? "1" : "0");
+                unlockList.Add(casinoControllerList[i].Casino.IsPurchased ? "1" : "0");
             }
         }
 

@@ -24,7 +24,7 @@ public enum ClickerButtonType
 public UILabel buyMultiplierLabel;
 public UILabel mainCashLabel;
 
-//NEW - to support cash decimal places
+//to support cash decimal places
 public UILabel suffixCashLabel;
 
 public UILabel adBoostTime;
@@ -33,10 +33,10 @@ public UILabel boostLabel;
 public UIAtlas tapInterface;
 public UIAtlas tapInterface2;
 
-//NEW - to support Avatars in the Stats
+//to support Avatars in the Stats
 public GameObject avatar;
 
-//NEW - to show when the user has seen the stats and quests for the first time
+//to show when the user has seen the stats and quests for the first time
 public bool HasSeenStats
 {
     get;
@@ -53,7 +53,7 @@ public List<GameObject> multiButtonLights;
 private GameObject _currentActiveScreen;
 private ClickerButtonColor _currentActiveButton;
 
-// NEW - A scaler for the avatar on the stats page
+// A scaler for the avatar on the stats page
 private TweenScale avatarScaler;
 
 // Buy Multipliers
@@ -74,8 +74,8 @@ public int GetBuyMulitiplierValue
  * Start - called when object is created
  */
 void Start() {
-    string resourcesPath2 = "tapinterfacehalf";
-    string resourcesPath3 = "tapinterface2half";
+    string tapInterfacePath = "tapinterfacehalf";
+    string tapInterface2Path = "tapinterface2half";
     
     // The replacements are cleared and unused assets unloaded before the half-size atlases load.
     // Otherwise both texture sets would be in memory at the same time.
@@ -85,11 +85,11 @@ void Start() {
     Resources.UnloadUnusedAssets();
 
         // Switch to the optimized textures
-        GameObject tapInterfaceObject = Resources.Load(resourcesPath2, typeof(GameObject)) as GameObject;
+        GameObject tapInterfaceObject = Resources.Load(tapInterfacePath, typeof(GameObject)) as GameObject;
         // This throws if the Resources prefab is missing.
         tapInterface.replacement = tapInterfaceObject.GetComponent<UIAtlas>();
         
-        GameObject tapInterface2Object = Resources.Load(resourcesPath3, typeof(GameObject)) as GameObject;
+        GameObject tapInterface2Object = Resources.Load(tapInterface2Path, typeof(GameObject)) as GameObject;
         tapInterface2.replacement = tapInterface2Object.GetComponent<UIAtlas>();
     
     // The multipliers should always start at 1x, set up all the lights
@@ -106,7 +106,7 @@ void Start() {
  */
 void Update() {
     
-    //NEW - Update cash showing cents
+    //Update cash showing cents
     ClickerHelpers.PrettyPrintDoubleWithTwoLabels(ClickerGameController.Instance.CurrentCashTotal, mainCashLabel, suffixCashLabel);
     if (mainCashLabel != null)
     {
@@ -153,7 +153,7 @@ void Update() {
             }
     }
     
-    // NEW - When the user has seen FTE, show them consistently to see their stats
+    // When the user has seen FTE, show them consistently to see their stats
     if (TutorialManager.Instance.HasTutorialSeen(ClickerConstants.TutorialType.FTE))
     {
         if (TutorialManager.Instance.CurrentTutorial == null)
@@ -173,10 +173,10 @@ void Update() {
         }
     }
 
-    //NEW - check if need to show the tutorials for the bottom buttons
+    //check if need to show the tutorials for the bottom buttons
     UpdateBottomButtons();
     
-    //NEW - Cash Lerping
+    //Cash Lerping
     LerpCash();
 }
 
@@ -310,7 +310,7 @@ public void OnClickBuyMultiplier() {
     }
     
     // The index cycles 0, 1, 2, 0, giving 1x, 10x, 50x, 1x.
-    _currentMultiplierIndex = (_currentMultiplierIndex + 1 < BuyMultipliers.Count) ? _currentMultiplierIndex + 1 : _currentMultiplierIndex = 0;
+    _currentMultiplierIndex = (_currentMultiplierIndex + 1 < BuyMultipliers.Count) ? _currentMultiplierIndex + 1 : 0;
     SetMultiButtonLights();
     if (buyMultiplierLabel != null) {
         buyMultiplierLabel.text = GetBuyMulitiplierValue.ToString() + "x";            
@@ -372,7 +372,7 @@ private void LerpCash() {
         return startvalue + ((endValue - startvalue) * speed);
     }
 
-//NEW - show the tutorial introducing each bottom button once its unlock condition is met
+//show the tutorial introducing each bottom button once its unlock condition is met
 private void UpdateBottomButtons() {
     // Only one tutorial is raised per frame, in unlock order. Later tutorials wait until the
     // earlier ones are seen.
@@ -394,8 +394,8 @@ private void UpdateBottomButtons() {
     }
 }
     
-//NEW - display tapped button
-public void DisplayButtonButton(ClickerUIController.ClickerButtonType type) {
+//display tapped button
+public void DisplayBottomButton(ClickerUIController.ClickerButtonType type) {
     GameObject btnObj = null;
     switch (type)
     {
@@ -441,7 +441,7 @@ public void DisplayButtonButton(ClickerUIController.ClickerButtonType type) {
     
 /// <summary>
 /// Each bottom button is shown only after its unlock tutorial has been seen. This uses the same
-/// indices as DisplayButtonButton.
+/// indices as DisplayBottomButton.
 /// </summary>
 public void SetBottomButtons() {
     if (buttonColors != null) {

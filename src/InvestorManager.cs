@@ -151,10 +151,10 @@ public sealed class InvestorManager : MonoBehaviour
             // With zero current shares this divides by zero and gives Infinity or NaN. The
             // CurrentInvestorTotal > 0 guard on the next line keeps the share condition false in
             // that case.
-            double percentSpent = InvestorsGainedOnRestart/CurrentInvestorTotal;
+            double claimRatio = InvestorsGainedOnRestart/CurrentInvestorTotal;
             // && binds tighter than ||, so the button shakes if the pending claim is at least half
             // the held shares, or if any unlocked perk is still unbought.
-            bool buttonShouldShake = (percentSpent >= 0.5 && CurrentInvestorTotal > 0 || purchaseableInvestor != null);
+            bool buttonShouldShake = (claimRatio >= 0.5 && CurrentInvestorTotal > 0 || purchaseableInvestor != null);
             SetButtonNotification(buttonShouldShake);
         }
     }
@@ -281,7 +281,7 @@ public sealed class InvestorManager : MonoBehaviour
             string amount = LocalizationManager.Instance.GetLocalizedText("Dialog_Sell_Shares_Percent", "Claiming will increase your profits by");
 
             amount += " " + ClickerHelpers.PrettyPrintDouble(InvestorRestartPercent, 0) + "%";
-            description = string.Format(description, ClickerHelpers.PrettyPrintDouble(InvestorsGainedOnRestart).ToString());
+            description = string.Format(description, ClickerHelpers.PrettyPrintDouble(InvestorsGainedOnRestart));
             PopupDialog.Instance.ShowYesNoDialog(title, description, amount, SellShares, false, ClickerSound.reset);
         }
         else

@@ -110,16 +110,16 @@ public class Tutorial
         switch (buttonIndex)
         {
             case 1:
-                uiController.DisplayButtonButton(ClickerUIController.ClickerButtonType.AdBoost);
+                uiController.DisplayBottomButton(ClickerUIController.ClickerButtonType.AdBoost);
                 break;
             case 2:
-                uiController.DisplayButtonButton(ClickerUIController.ClickerButtonType.Upgrades);
+                uiController.DisplayBottomButton(ClickerUIController.ClickerButtonType.Upgrades);
                 break;
             case 3:
-                uiController.DisplayButtonButton(ClickerUIController.ClickerButtonType.Perks);
+                uiController.DisplayBottomButton(ClickerUIController.ClickerButtonType.Perks);
                 break;
             case 4:
-                uiController.DisplayButtonButton(ClickerUIController.ClickerButtonType.Shop);
+                uiController.DisplayBottomButton(ClickerUIController.ClickerButtonType.Shop);
                 break;
             default:
                 break;
