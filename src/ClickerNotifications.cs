@@ -32,8 +32,8 @@ public class ClickerNotifications : MonoBehaviour {
         string extraDataJson = MiniJsonEL.Json.Serialize(payload);
         
         long timePeriodSeconds;
-        TimeSpan elapsedTimespan = fireTimestamp.Subtract(DateTime.Now);
-        timePeriodSeconds = Convert.ToInt64(elapsedTimespan.TotalSeconds);
+        TimeSpan timeUntilFire = fireTimestamp.Subtract(DateTime.Now);
+        timePeriodSeconds = Convert.ToInt64(timeUntilFire.TotalSeconds);
                 
         // The message is passed twice, for both the subtitle and the ticker slots of the
         // configuration.

@@ -10,7 +10,7 @@ public class PurchasePopupMulti : PurchasePopups {
 
     bool _doLerpEnding = false;
 
-    private TweenScale _imageScale;
+    private TweenScale _titleScale;
 
     public override void BeginAnimation(double amount) {
         StopAllCoroutines();
@@ -25,7 +25,7 @@ public class PurchasePopupMulti : PurchasePopups {
         }
 
         ResetTitleScale();
-        ScaleMainImage();
+        ScaleTitle();
 
         // The coroutine stops if this object is disabled, so the fade never starts when the popup
         // is hidden early.
@@ -55,11 +55,11 @@ public class PurchasePopupMulti : PurchasePopups {
         }
     }
 
-    void ScaleMainImage() {
+    void ScaleTitle() {
         if (titleLabel != null) {
-            this._imageScale = TweenScale.Begin(titleLabel.gameObject, 1.0f,new Vector3(0.9f, 0.9f, 0.9f));
-            this._imageScale.style = UITweener.Style.PingPong;
-            this._imageScale.enabled = true;
+            this._titleScale = TweenScale.Begin(titleLabel.gameObject, 1.0f,new Vector3(0.9f, 0.9f, 0.9f));
+            this._titleScale.style = UITweener.Style.PingPong;
+            this._titleScale.enabled = true;
         }
     }
 
@@ -75,8 +75,8 @@ public class PurchasePopupMulti : PurchasePopups {
     void OnDisable() {
         StopAllCoroutines();
 
-        if (_imageScale != null) {
-            this._imageScale.enabled = false;
+        if (_titleScale != null) {
+            this._titleScale.enabled = false;
         }
 
         ShowPopup(false);

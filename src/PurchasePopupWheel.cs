@@ -7,7 +7,7 @@ using System.Collections;
 public class PurchasePopupWheel : PurchasePopups {
     bool _doLerpEnding = false;
 
-    private TweenScale _imageScale;
+    private TweenScale _titleScale;
 
     public override void BeginAnimation(double amount) {
         StopAllCoroutines();
@@ -17,7 +17,7 @@ public class PurchasePopupWheel : PurchasePopups {
         ShowPopup(true);
 
         ResetTitleScale();
-        ScaleMainImage();
+        ScaleTitle();
 
         // If the object is disabled during the wait, the coroutine dies and no fade starts.
         StartCoroutine(EndingTimer());
@@ -44,11 +44,11 @@ public class PurchasePopupWheel : PurchasePopups {
         }
     }
 
-    void ScaleMainImage() {
+    void ScaleTitle() {
         if (titleLabel != null) {
-            this._imageScale = TweenScale.Begin(titleLabel.gameObject, 1.0f,new Vector3(0.9f, 0.9f, 0.9f));
-            this._imageScale.style = UITweener.Style.PingPong;
-            this._imageScale.enabled = true;
+            this._titleScale = TweenScale.Begin(titleLabel.gameObject, 1.0f,new Vector3(0.9f, 0.9f, 0.9f));
+            this._titleScale.style = UITweener.Style.PingPong;
+            this._titleScale.enabled = true;
         }
     }
 
@@ -61,8 +61,8 @@ public class PurchasePopupWheel : PurchasePopups {
     void OnDisable() {
         StopAllCoroutines();
 
-        if (_imageScale != null) {
-            this._imageScale.enabled = false;
+        if (_titleScale != null) {
+            this._titleScale.enabled = false;
         }
 
         ShowPopup(false);

@@ -47,10 +47,10 @@ public class WelcomeBackController : MonoBehaviour
             return;
         }
 
-        string megaString = LocalizationManager.Instance.GetLocalizedText("Welcome_Back_Description", "You were offline for {0} and earned");
+        string offlineText = LocalizationManager.Instance.GetLocalizedText("Welcome_Back_Description", "You were offline for {0} and earned");
 
-        megaString = string.Format(megaString, ClickerHelpers.DoubleToTimeLongVersion((float)timeSince));
-        offlineTimeLabel.text = megaString;
+        offlineText = string.Format(offlineText, ClickerHelpers.DoubleToTimeLongVersion((float)timeSince));
+        offlineTimeLabel.text = offlineText;
         earnedAmountLabel.text = ClickerHelpers.FormatCost(amountEarned, ClickerConstants.CashType.Money, 2);
 
         gameObject.SetActive(true);

@@ -93,16 +93,16 @@ namespace MelriLor.PCubed.Tasks
 			
 			UserAuthTask authtask = new UserAuthTask();
 			UserLoginTask loginusertaskfail = new UserLoginTask();
-			UserIsAnonymousUserLoggedIn isAnonymouseUserLoggedIn = new UserIsAnonymousUserLoggedIn();
+			UserIsAnonymousUserLoggedIn isAnonymousUserLoggedIn = new UserIsAnonymousUserLoggedIn();
 			UserUpgradeUserTask upgradeUserTask = new UserUpgradeUserTask();
 			UserLoginCreateAuthenticatedUserTask createAuthUserTask = new UserLoginCreateAuthenticatedUserTask();
 			UserLoginTask loginusertasksecond = new UserLoginTask();
 			
-			tm.AddServerTasks(new ServerTask[] {authtask, loginusertaskfail, isAnonymouseUserLoggedIn, upgradeUserTask, createAuthUserTask, loginusertasksecond});
+			tm.AddServerTasks(new ServerTask[] {authtask, loginusertaskfail, isAnonymousUserLoggedIn, upgradeUserTask, createAuthUserTask, loginusertasksecond});
 			
 			tm.LinkServerTask(authtask, loginusertaskfail, null);
-			tm.LinkServerTask(loginusertaskfail, null, isAnonymouseUserLoggedIn); // Anonymous login failure shouldn't cause an error
-			tm.LinkServerTask(isAnonymouseUserLoggedIn, upgradeUserTask, createAuthUserTask);
+			tm.LinkServerTask(loginusertaskfail, null, isAnonymousUserLoggedIn); // Anonymous login failure shouldn't cause an error
+			tm.LinkServerTask(isAnonymousUserLoggedIn, upgradeUserTask, createAuthUserTask);
 			tm.LinkServerTask(createAuthUserTask, loginusertasksecond, null);
 			
 			return tm;
