@@ -93,13 +93,13 @@ public class ItemListController : MonoBehaviour
             }
             // The prefab is loaded from Resources by the enum name, so prefab names must match the
             // CellType values exactly.
-            GameObject obj = Resources.Load(itemType.ToString()) as GameObject;
+            GameObject prefab = Resources.Load(itemType.ToString()) as GameObject;
 
-            if (obj != null)
+            if (prefab != null)
             {
                 for (int i = 0; i < cellCount; i++)
                 {
-                    GameObject newCell = (GameObject)Instantiate(obj);
+                    GameObject newCell = (GameObject)Instantiate(prefab);
                     if (newCell != null)
                     {
                         ClickerHelpers.AttachObjectToObject(newCell, grid.gameObject);
@@ -117,11 +117,11 @@ public class ItemListController : MonoBehaviour
 
     private void CreateDescriptionCell()
     {
-        GameObject obj = Resources.Load("UpgradeDescriptionLabel") as GameObject;
+        GameObject prefab = Resources.Load("UpgradeDescriptionLabel") as GameObject;
 
-        if (obj != null)
+        if (prefab != null)
         {
-            GameObject newCell = (GameObject)Instantiate(obj);
+            GameObject newCell = (GameObject)Instantiate(prefab);
             if (newCell != null)
             {
                 ClickerHelpers.AttachObjectToObject(newCell, grid.gameObject);

@@ -1296,8 +1296,8 @@ public class LevelupObjectController : MonoBehaviour, IListItem
 			{
 				// Each level doubles the speed, so the label shows 2^level. At level 3 the popup
 				// reads 8x and the machine runs 8 times faster.
-				int num = 1 << level;
-				string prefix = num + "x ";
+				int speedMultiplier = 1 << level;
+				string prefix = speedMultiplier + "x ";
 				forcePopupData.text = prefix + LocalizationManager.Instance.GetLocalizedText("Force_Popup_Data", "Profit Speed");
 			}
 			else

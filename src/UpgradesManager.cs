@@ -150,16 +150,16 @@ public sealed class UpgradesManager : MonoBehaviour
                 {
                     if (list[i] is UpgradesObjectController)
                     {
-                        UpgradesObjectController obj = list[i] as UpgradesObjectController;
+                        UpgradesObjectController upgrade = list[i] as UpgradesObjectController;
 
-                        if (obj.IsPurchased == false && subtractor > 0)
+                        if (upgrade.IsPurchased == false && subtractor > 0)
                         {
-                            obj.CanBeShown = true;
+                            upgrade.CanBeShown = true;
                             subtractor--;
                         }
                         else
                         {
-                            obj.CanBeShown = false;
+                            upgrade.CanBeShown = false;
                         }
                     }
                 }
